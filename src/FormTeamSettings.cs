@@ -1,0 +1,113 @@
+/*
+ * Lets staff sign a team in to or out of the print server. Each time the window is activated, it
+ * fills the three text boxes from the per-user registry key. Log-In sends the trimmed values to
+ * the online service and, depending on the reply, either stores them with IsTeam set to Y or
+ * clears them with IsTeam set to N. Log-Out clears the same four values without contacting the
+ * service. The registry key is the only state these handlers share.
+ */
+using BarcodeServer.Models;
+using BarcodeServer.Properties;
+using BarcodeServer.Services;
+using Microsoft.Win32;
+using System;
+using System.Data;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace BarcodeServer
+{
+    public partial class FormTeamSettings : Form
+    {
+        private CancellationTokenSource _source = new CancellationTokenSource();
+
+        public FormTeamSettings()
+        {
+            InitializeComponent();
+        }
+
+        private void FormTeamSettings_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// Runs every time the window gains focus, not just once, so any unsaved typing is replaced
+        /// by the stored values. If the key does not exist yet, GetValue returns null, which the
+        /// text boxes show as empty.
+        /// </summary>
+        private void FormTeamSettings_Activated(object sender, EventArgs e)
+        {
+            this.WindowState = FormWindowState.Normal;
+
+            txtTeamName.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
+            txtTeamAccessKey.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", "");
+            txtAdminPassword.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", "");
+        }
+
+        private async void btnLogin_Click(object sender, EventArgs e)
+        {
+            // Only empty boxes are rejected here; text made only of spaces passes this check and
+            // reaches the service as an empty string after Trim.
+            if (string.IsNullOrEmpty(txtTeamName.Text) || string.IsNullOrEmpty(txtTeamAccessKey.Text) || string.IsNullOrEmpty(txtAdminPassword.Text))
+            {
+                MessageBox.Show("Please Check Team Info.");
+                return;
+            }
+
+            TeamInfo obj = new TeamInfo()
+            {
+                Team = txtTeamName.Text.Trim(),
+                AccessKey = txtTeamAccessKey.Text.Trim(),
+                AdminPassword = txtAdminPassword.Text.Trim()
+            };
+
+            var result = await AzureFunctionService.Instance.GetTeamAdmin(obj, _source.Token);
+
+            // Only a reply with code "00" stores the credentials. Any other code, or a null reply,
+            // wipes all three values and marks the user as not in a team, so a failed attempt also
+            // removes a team that was stored before.
+            if (result != null)
+            {
+                if (result.Code == "00")
+                {
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", txtTeamName.Text.Trim());
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", txtTeamAccessKey.Text.Trim());
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", txtAdminPassword.Text.Trim());
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "IsTeam", "Y");
+
+                    MessageBox.Show("OK");
+                }
+                else
+                {
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", "");
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", "");
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "IsTeam", "N");
+
+                    MessageBox.Show("Fail");
+                }
+            }
+            else
+            {
+                Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
+                Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", "");
+                Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", "");
+                Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "IsTeam", "N");
+
+                MessageBox.Show("Fail");
+            }
+
+        }
+
+        private void btnTeamLogout_Click(object sender, EventArgs e)
+        {
+            Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
+            Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", "");
+            Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", "");
+            Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "IsTeam", "N");
+
+            MessageBox.Show("OK");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using BarcodeServer.Models;
+
+namespace BarcodeServer.Models.Request
+{
+    public class BarcodeHeaderSetReq
+    {
+        public BarcodeHeaderModel BarcodeHeader { get; set; }
+    }
+}

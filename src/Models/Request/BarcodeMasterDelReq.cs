@@ -1,0 +1,10 @@
+using BarcodeServer.Models;
+using System.Collections.Generic;
+
+namespace BarcodeServer.Models.Request
+{
+    public class BarcodeMasterDelReq
+    {
+        public List<BarcodeModel> BarcodeModels { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BarcodeServer.Models.Response
+{
+    public class BarcodeItemsDelRes : HttpResult2
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace BarcodeServer.Models.Response
+{
+    public class BarcodeItemsSetRes : HttpResult2
+    {
+        public int ResultCount { get; set; }
+        public List<BarcodeItemsModel> BarcodeItems { get; set; }
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace BarcodeServer.Models.Response
+{
+    public class BarcodeMasterDelRes : HttpResult2
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using BarcodeServer.Models;
+using System.Collections.Generic;
+
+namespace BarcodeServer.Models.Response
+{
+    public class BarcodeMasterSetRes : HttpResult2
+    {
+        public List<BarcodeModel> BarcodeModels { get; set; }
+    }
+}
