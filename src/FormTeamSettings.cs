@@ -6,7 +6,6 @@
  * service. The registry key is the only state these handlers share.
  */
 using BarcodeServer.Models;
-using BarcodeServer.Properties;
 using BarcodeServer.Services;
 using Microsoft.Win32;
 using System;

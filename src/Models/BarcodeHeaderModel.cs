@@ -2,7 +2,7 @@ using System;
 
 namespace BarcodeServer.Models
 {
-    public class BarcodeHeaderModel
+    public partial class BarcodeHeaderModel
     {
         public int ID { get; set; }
         public string Title { get; set; }

@@ -65,7 +65,6 @@ namespace BarcodeServer.Services
         {
             if(listener != null)
             {
-                listener.Shutdown(SocketShutdown.Both);
                 listener.Close();
                 listener.Dispose();
             }
@@ -78,7 +77,16 @@ namespace BarcodeServer.Services
 
             // Get the socket that handles the client request.  
             Socket listener = (Socket)ar.AsyncState;
-            Socket handler = listener.EndAccept(ar);
+            Socket handler;
+            try
+            {
+                handler = listener.EndAccept(ar);
+            }
+            catch (ObjectDisposedException)
+            {
+                // Close() closed the listener while this accept was pending.
+                return;
+            }
 
             // Create the state object.  
             StateObject state = new StateObject();
