@@ -1,11 +1,9 @@
 using BarcodeServer.Helper;
 using BarcodeServer.Models;
 using BarcodeServer.Models.Request;
-using Microsoft.Data.Sqlite;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -15,25 +13,6 @@ namespace BarcodeServer.Tests
 {
     public class LocalDBTests
     {
-        /// <summary>Plain SQL on the program's database file, for what LocalDB itself does not read back.</summary>
-        public static DataTable Query(string sql, params object[] values)
-        {
-            LocalDB.Instance.ToString(); // the tables are made when LocalDB is first used
-            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BarcodeServer.db")))
-            {
-                connection.Open();
-                var command = connection.CreateCommand();
-                command.CommandText = sql;
-                for (int i = 0; i < values.Length; i++)
-                {
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                }
-                var table = new DataTable();
-                table.Load(command.ExecuteReader());
-                return table;
-            }
-        }
-
         [Fact]
         public void InvoicesAndItemsAndMasterFollowTheRulesTheJobsRestOn()
         {
@@ -48,7 +27,7 @@ namespace BarcodeServer.Tests
 
             // An edit sends placeholders for the link columns; the stored ones stay.
             LocalDB.Instance.InvoiceUpdate(new InvoiceModel { InvoiceId = id, InvoiceTitle = "second", InvoiceDate = "2026-02-03", IsInspection = "Y", MobileUdid = "Z", MobileHeaderId = -1, ServerHeaderID = -1, UserName = "", CreateDate = "2030-01-01 00:00:00", Team = "T" });
-            DataRow row = Query("SELECT * FROM Invoice WHERE InvoiceId = @p0", id).Rows[0];
+            DataRow row = TestEnvironment.Query("SELECT * FROM Invoice WHERE InvoiceId = @p0", id).Rows[0];
             Assert.Equal(new object[] { "second", "2026-02-03", "Y", udid, 7L, 42L, "kim", "2026-01-02 10:00:00" },
                 new[] { row["InvoiceTitle"], row["InvoiceDate"], row["IsInspection"], row["MobileUdid"], row["MobileHeaderId"], row["ServerHeaderID"], row["UserName"], row["CreateDate"] });
 
@@ -56,11 +35,11 @@ namespace BarcodeServer.Tests
             Assert.True(LocalDB.Instance.InvoiceItemInsert(id, items));
             Assert.True(LocalDB.Instance.InvoiceItemInsert(other, items));
             LocalDB.Instance.InvoiceItemDelete(id);
-            Assert.Empty(Query("SELECT * FROM InvoiceItem WHERE InvoiceId = @p0", id).Rows);
-            Assert.Equal(2, Query("SELECT * FROM InvoiceItem WHERE InvoiceId = @p0", other).Rows.Count);
+            Assert.Empty(TestEnvironment.Query("SELECT * FROM InvoiceItem WHERE InvoiceId = @p0", id).Rows);
+            Assert.Equal(2, TestEnvironment.Query("SELECT * FROM InvoiceItem WHERE InvoiceId = @p0", other).Rows.Count);
 
             string tag = Guid.NewGuid().ToString("N");
-            Query(@"INSERT INTO BarcodeMaster (Barcode, BarcodeName, Category, Location, AlterQty, IsUse, Team) VALUES
+            TestEnvironment.Query(@"INSERT INTO BarcodeMaster (Barcode, BarcodeName, Category, Location, AlterQty, IsUse, Team) VALUES
                     (@p0 || '1', 'apple', 'fruit', 'A1', 3, 'Y', 'T1'), (@p0 || '2', 'pear', 'fruit', 'B2', 0, 'N', 'T1'),
                     (@p0 || '3', 'green apple', 'veg', 'A3', 0, 'Y', 'T2')", tag);
             string[] Select(BarcodeMasterGetReq param, string team = "") =>
