@@ -2,12 +2,21 @@
  * The program's main window: an MDI parent whose toolbar buttons mirror the flags of the active
  * FormBase child. On Load it starts the socket listener on a background thread, so scanners can
  * connect on the registry's Port while the window is open; closing the window closes the listener.
+ * It opens the invoice list as its child, and from the toolbar the paste import into the barcode
+ * master, the team setting and the QR code of the server's address.
  */
+using Microsoft.Win32;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using BarcodeServer.Helper;
+using BarcodeServer.Models;
 using BarcodeServer.Services;
 
 namespace BarcodeServer
@@ -26,6 +35,10 @@ namespace BarcodeServer
         public ToolStripButton editToolStripButton;
         public ToolStripButton deleteToolStripButton;
         public ToolStripButton downloadToolStripButton;
+        private ToolStripSeparator toolStripSeparator;
+        private ToolStripButton importToolStripButton;
+        private ToolStripButton teamToolStripButton;
+        private ToolStripButton qrCodeToolStripButton;
 
         public FormMain()
         {
@@ -36,6 +49,77 @@ namespace BarcodeServer
         {
             // StartListening blocks while it accepts connections.
             new Thread(AsyncSocketListener.StartListening) { IsBackground = true }.Start();
+
+            new FormInvoice() { MdiParent = this }.Show();
+        }
+
+        private void searchToolStripButton_Click(object sender, EventArgs e) => (this.ActiveMdiChild as FormInvoice)?.LoadInvoices();
+
+        private void newToolStripButton_Click(object sender, EventArgs e) => (this.ActiveMdiChild as FormInvoice)?.NewInvoice();
+
+        private void editToolStripButton_Click(object sender, EventArgs e) => (this.ActiveMdiChild as FormInvoice)?.EditInvoice();
+
+        private void importToolStripButton_Click(object sender, EventArgs e)
+        {
+            FormImportPaste formImportPaste = new FormImportPaste();
+            formImportPaste.ReturnExcel += FormImportPaste_ReturnExcel;
+            formImportPaste.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Each non-empty line is one master row, its cells split on tabs in the order Barcode,
+        /// BarcodeName, Category, Location, Comment, AlterBarcode, AlterQty, AddInfo; missing cells
+        /// are empty, and a line with no barcode is skipped.
+        /// </summary>
+        private void FormImportPaste_ReturnExcel(TextBox textBox)
+        {
+            string team = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
+            List<BarcodeModel> barcodes = new List<BarcodeModel>();
+            foreach (string line in textBox.Lines)
+            {
+                string[] cells = line.Split('\t');
+                string Cell(int index) => index < cells.Length ? cells[index].Trim() : "";
+                if (Cell(0) == "")
+                {
+                    continue;
+                }
+                int.TryParse(Cell(6), out int alterQty);
+                barcodes.Add(new BarcodeModel()
+                {
+                    Barcode = Cell(0),
+                    BarcodeName = Cell(1),
+                    Category = Cell(2),
+                    Location = Cell(3),
+                    Comment = Cell(4),
+                    AlterBarcode = Cell(5),
+                    AlterQty = alterQty,
+                    AddInfo = Cell(7),
+                    IsUse = "Y",
+                    Team = team
+                });
+            }
+            LocalDB.Instance.BarcodeMasterSave(barcodes);
+
+            MessageBox.Show(barcodes.Count + " rows saved.", "Import");
+        }
+
+        private void teamToolStripButton_Click(object sender, EventArgs e)
+        {
+            new FormTeamSettings().ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Shows the address that scanners reach: the first IPv4 address of an operational network
+        /// interface that is not loopback, else 127.0.0.1.
+        /// </summary>
+        private void qrCodeToolStripButton_Click(object sender, EventArgs e)
+        {
+            string address = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork)?.Address.ToString() ?? "127.0.0.1";
+
+            new GenerateBarcode(address).ShowDialog(this);
         }
 
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
@@ -61,6 +145,10 @@ namespace BarcodeServer
             this.editToolStripButton = new ToolStripButton();
             this.deleteToolStripButton = new ToolStripButton();
             this.downloadToolStripButton = new ToolStripButton();
+            this.toolStripSeparator = new ToolStripSeparator();
+            this.importToolStripButton = new ToolStripButton();
+            this.teamToolStripButton = new ToolStripButton();
+            this.qrCodeToolStripButton = new ToolStripButton();
             this.toolStrip.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -72,7 +160,11 @@ namespace BarcodeServer
                 this.newToolStripButton,
                 this.editToolStripButton,
                 this.deleteToolStripButton,
-                this.downloadToolStripButton});
+                this.downloadToolStripButton,
+                this.toolStripSeparator,
+                this.importToolStripButton,
+                this.teamToolStripButton,
+                this.qrCodeToolStripButton});
             this.toolStrip.Location = new Point(0, 0);
             this.toolStrip.Name = "toolStrip";
             this.toolStrip.Size = new Size(1024, 25);
@@ -84,6 +176,7 @@ namespace BarcodeServer
             this.searchToolStripButton.Enabled = false;
             this.searchToolStripButton.Name = "searchToolStripButton";
             this.searchToolStripButton.Text = "Search";
+            this.searchToolStripButton.Click += new EventHandler(this.searchToolStripButton_Click);
             // 
             // saveToolStripButton
             // 
@@ -98,6 +191,7 @@ namespace BarcodeServer
             this.newToolStripButton.Enabled = false;
             this.newToolStripButton.Name = "newToolStripButton";
             this.newToolStripButton.Text = "New";
+            this.newToolStripButton.Click += new EventHandler(this.newToolStripButton_Click);
             // 
             // editToolStripButton
             // 
@@ -105,6 +199,7 @@ namespace BarcodeServer
             this.editToolStripButton.Enabled = false;
             this.editToolStripButton.Name = "editToolStripButton";
             this.editToolStripButton.Text = "Edit";
+            this.editToolStripButton.Click += new EventHandler(this.editToolStripButton_Click);
             // 
             // deleteToolStripButton
             // 
@@ -119,6 +214,31 @@ namespace BarcodeServer
             this.downloadToolStripButton.Enabled = false;
             this.downloadToolStripButton.Name = "downloadToolStripButton";
             this.downloadToolStripButton.Text = "Download";
+            // 
+            // toolStripSeparator
+            // 
+            this.toolStripSeparator.Name = "toolStripSeparator";
+            // 
+            // importToolStripButton
+            // 
+            this.importToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.importToolStripButton.Name = "importToolStripButton";
+            this.importToolStripButton.Text = "Import";
+            this.importToolStripButton.Click += new EventHandler(this.importToolStripButton_Click);
+            // 
+            // teamToolStripButton
+            // 
+            this.teamToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.teamToolStripButton.Name = "teamToolStripButton";
+            this.teamToolStripButton.Text = "Team Setting";
+            this.teamToolStripButton.Click += new EventHandler(this.teamToolStripButton_Click);
+            // 
+            // qrCodeToolStripButton
+            // 
+            this.qrCodeToolStripButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.qrCodeToolStripButton.Name = "qrCodeToolStripButton";
+            this.qrCodeToolStripButton.Text = "QR Code";
+            this.qrCodeToolStripButton.Click += new EventHandler(this.qrCodeToolStripButton_Click);
             // 
             // FormMain
             // 

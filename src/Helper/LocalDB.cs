@@ -102,6 +102,41 @@ namespace BarcodeServer.Helper
         }
 
         /// <summary>
+        /// The invoices in use, newest first, with the columns of InvoiceModel.
+        /// </summary>
+        public DataTable InvoiceSelect()
+        {
+            return Select(@"SELECT InvoiceId, InvoiceDate, InvoiceTitle, MobileUdid, MobileHeaderId, UserName, IsInspection, IsUse,
+                              ServerHeaderID, CreateDate, Team FROM Invoice WHERE IsUse = 'Y' ORDER BY InvoiceId DESC");
+        }
+
+        /// <summary>
+        /// Stores the rows in one transaction: a barcode already in the master is updated, any other
+        /// is added.
+        /// </summary>
+        public void BarcodeMasterSave(List<BarcodeModel> barcodes)
+        {
+            using (SqliteConnection connection = Open())
+            using (SqliteTransaction transaction = connection.BeginTransaction())
+            {
+                foreach (BarcodeModel barcode in barcodes)
+                {
+                    object[] values = { barcode.Barcode, barcode.BarcodeName, barcode.Category, barcode.Location, barcode.Comment,
+                        barcode.AlterBarcode, barcode.AlterQty, barcode.AddInfo, barcode.IsUse, barcode.Team };
+                    if (Command(connection, @"UPDATE BarcodeMaster SET BarcodeName = @p1, Category = @p2, Location = @p3, Comment = @p4,
+                                                AlterBarcode = @p5, AlterQty = @p6, AddInfo = @p7, IsUse = @p8, Team = @p9 WHERE Barcode = @p0",
+                            values).ExecuteNonQuery() == 0)
+                    {
+                        Command(connection, @"INSERT INTO BarcodeMaster (Barcode, BarcodeName, Category, Location, Comment, AlterBarcode,
+                                                AlterQty, AddInfo, IsUse, Team) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9)",
+                            values).ExecuteNonQuery();
+                    }
+                }
+                transaction.Commit();
+            }
+        }
+
+        /// <summary>
         /// Each non-empty text field of param narrows the rows to those whose column contains it,
         /// IsUse to those equal to it; a non-empty team keeps that team's rows only.
         /// </summary>

@@ -7,7 +7,9 @@ using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace BarcodeServer.Tests
 {
@@ -48,6 +50,36 @@ namespace BarcodeServer.Tests
                 }
             }
         }
+
+        public static FormMain ShowMain()
+        {
+            Port.ToString(); // FormMain starts the listener on this port
+            FormMain main = new FormMain();
+            main.Show();
+            Application.DoEvents();
+            return main;
+        }
+
+        /// <summary>Runs act on the UI thread once a visible form that matches is open, e.g. inside a dialog's loop.</summary>
+        public static void WhenShown(Func<Form, bool> match, Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                if (form != null)
+                {
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
+        }
+
+        public static void WhenShown<T>(Action<T> act) where T : Form => WhenShown(f => f is T, f => act((T)f));
+
+        /// <summary>Closes the next message box, after noting that it was shown.</summary>
+        public static void WhenMessageShown(Action shown) => WhenShown(f => f.GetType().Name == "MessageBoxForm", f => { shown(); f.Close(); });
 
         /// <summary>Plain SQL on the program's database file, for what LocalDB itself does not read back.</summary>
         public static DataTable Query(string sql, params object[] values)
