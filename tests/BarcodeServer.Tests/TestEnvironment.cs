@@ -3,10 +3,12 @@ using BarcodeServer.Services;
 using Microsoft.Data.Sqlite;
 using Microsoft.Win32;
 using System;
+using System.Collections.Concurrent;
 using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -22,15 +24,20 @@ namespace BarcodeServer.Tests
         /// The listener reads Port when its class is first used, so the free port is set here,
         /// before FormMain or a test starts it.
         /// </summary>
-        public static readonly int Port = SetFreePort();
+        public static readonly int Port = SetPort(FreePort());
 
-        private static int SetFreePort()
+        private static int SetPort(int port)
+        {
+            Registry.SetValue(Key, "Port", port.ToString());
+            return port;
+        }
+
+        public static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Registry.SetValue(Key, "Port", port.ToString());
             return port;
         }
 
@@ -49,6 +56,41 @@ namespace BarcodeServer.Tests
                     Thread.Sleep(100);
                 }
             }
+        }
+
+        private static readonly BlockingCollection<Action> UiWork = StartUiThread();
+
+        /// <summary>
+        /// All forms live on one thread, as in the program: Mono's WindowsFormsSynchronizationContext
+        /// posts the forms' async continuations to the thread that first made one.
+        /// </summary>
+        private static BlockingCollection<Action> StartUiThread()
+        {
+            var work = new BlockingCollection<Action>();
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action action in work.GetConsumingEnumerable()) action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return work;
+        }
+
+        public static void OnUiThread(Action test)
+        {
+            ExceptionDispatchInfo error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                UiWork.Add(() =>
+                {
+                    try { test(); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            error?.Throw();
         }
 
         public static FormMain ShowMain()
@@ -79,7 +121,41 @@ namespace BarcodeServer.Tests
         public static void WhenShown<T>(Action<T> act) where T : Form => WhenShown(f => f is T, f => act((T)f));
 
         /// <summary>Closes the next message box, after noting that it was shown.</summary>
-        public static void WhenMessageShown(Action shown) => WhenShown(f => f.GetType().Name == "MessageBoxForm", f => { shown(); f.Close(); });
+        public static void WhenMessageShown(Action shown) => WhenShown(f => f.GetType().Name == "MessageBoxForm", f => { f.Close(); shown(); });
+
+        public static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
+
+        public static DataRow[] Listed(FormMain main, string title) =>
+            ((DataTable)Find<DataGridView>(main.MdiChildren.Single(), "dataGridView").DataSource).Rows.Cast<DataRow>().Where(r => (string)r["InvoiceTitle"] == title).ToArray();
+
+        /// <summary>Saves the next header dialog with this title.</summary>
+        public static void SaveHeader(string title)
+        {
+            WhenShown<FormHeader>(header =>
+            {
+                Find<TextBox>(header, "textBoxTitle").Text = title;
+                Find<Button>(header, "buttonSave").PerformClick();
+            });
+        }
+
+        /// <summary>Selects the listed header with this title, then edits its title from the toolbar.</summary>
+        public static void EditHeader(FormMain main, string title, string newTitle)
+        {
+            DataGridView grid = Find<DataGridView>(main.MdiChildren.Single(), "dataGridView");
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["InvoiceTitle"].Value == title).Cells[0];
+            SaveHeader(newTitle);
+            main.editToolStripButton.PerformClick();
+        }
+
+        /// <summary>Runs the message loop until done holds, as the program's own loop would, for at most ten seconds.</summary>
+        public static void PumpUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
 
         /// <summary>Plain SQL on the program's database file, for what LocalDB itself does not read back.</summary>
         public static DataTable Query(string sql, params object[] values)

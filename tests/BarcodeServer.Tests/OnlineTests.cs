@@ -1,0 +1,168 @@
+using BarcodeServer.Models;
+using BarcodeServer.Models.Request;
+using BarcodeServer.Services;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Xunit;
+
+namespace BarcodeServer.Tests
+{
+    /// <summary>The jobs that run through the online service, against a fresh stand-in of it for each test.</summary>
+    public class OnlineTests : IDisposable
+    {
+        private readonly HttpListener _api;
+        private readonly CancellationToken _token = CancellationToken.None;
+
+        public OnlineTests()
+        {
+            string uri = $"http://127.0.0.1:{TestEnvironment.FreePort()}/";
+            _api = BarcodeApi.Program.Start(uri, new[] { "Shop A:key 1:pw 1", "Other:key 2:pw 2" });
+            GlobalSetting.Instance.ApiUri = uri;
+            SetTeam("Shop A", "key 1", "Y");
+        }
+
+        public void Dispose() => _api.Close();
+
+        private static AzureFunctionService Service => AzureFunctionService.Instance;
+
+        private static void SetTeam(string team, string accessKey, string isTeam)
+        {
+            Registry.SetValue(TestEnvironment.Key, "Team", team);
+            Registry.SetValue(TestEnvironment.Key, "AccessKey", accessKey);
+            Registry.SetValue(TestEnvironment.Key, "IsTeam", isTeam);
+        }
+
+        private static string[] Stored() =>
+            new[] { "Team", "AccessKey", "AdminPassword", "IsTeam" }.Select(name => (string)Registry.GetValue(TestEnvironment.Key, name, "")).ToArray();
+
+        [Fact]
+        public void ATeamLogsInWithItsKeyAndPasswordAndLogsOut() => TestEnvironment.OnUiThread(() =>
+        {
+            FormMain main = TestEnvironment.ShowMain();
+            void TeamSetting(string team, string accessKey, string password, string button)
+            {
+                bool answered = false;
+                TestEnvironment.WhenShown<FormTeamSettings>(settings =>
+                {
+                    TestEnvironment.Find<TextBox>(settings, "txtTeamName").Text = team;
+                    TestEnvironment.Find<TextBox>(settings, "txtTeamAccessKey").Text = accessKey;
+                    TestEnvironment.Find<TextBox>(settings, "txtAdminPassword").Text = password;
+                    TestEnvironment.WhenMessageShown(() => { answered = true; settings.Close(); });
+                    TestEnvironment.Find<Button>(settings, button).PerformClick();
+                });
+                TestEnvironment.Find<ToolStrip>(main, "toolStrip").Items["teamToolStripButton"].PerformClick();
+                TestEnvironment.PumpUntil(() => answered);
+            }
+
+            TeamSetting("Shop A", "key 1", "pw 1", "btnLogin");
+            Assert.Equal(new[] { "Shop A", "key 1", "pw 1", "Y" }, Stored());
+
+            TeamSetting("Shop A", "key 1", "wrong", "btnLogin");
+            Assert.Equal(new[] { "", "", "", "N" }, Stored());
+
+            TeamSetting("Other", "key 2", "pw 2", "btnLogin");
+            TeamSetting("Other", "key 2", "pw 2", "btnTeamLogout");
+            Assert.Equal(new[] { "", "", "", "N" }, Stored());
+            main.Dispose();
+        });
+
+        [Fact]
+        public async Task ANewHeaderIsSentThenItsEditReplacesIt()
+        {
+            string title = Guid.NewGuid().ToString();
+            int serverId = 0;
+            TestEnvironment.OnUiThread(() =>
+            {
+                FormMain main = TestEnvironment.ShowMain();
+                DataRow[] local = null;
+                TestEnvironment.SaveHeader(title);
+                main.newToolStripButton.PerformClick();
+                TestEnvironment.PumpUntil(() => (local = TestEnvironment.Listed(main, title)).Length == 1);
+                serverId = Convert.ToInt32(local[0]["ServerHeaderID"]);
+
+                TestEnvironment.EditHeader(main, title, title + " edited");
+                TestEnvironment.PumpUntil(() => (local = TestEnvironment.Listed(main, title + " edited")).Length == 1);
+                Assert.Equal(serverId, Convert.ToInt32(local[0]["ServerHeaderID"]));
+                main.Dispose();
+            });
+
+            var headers = (await Service.GetBarcodeHeader(new BarcodeHeaderGetReq { IsTeamAdmin = true }, _token)).BarcodeHeaders;
+            Assert.Equal(serverId, Assert.Single(headers).ServerHeaderID);
+            Assert.Equal(title + " edited", headers[0].Title);
+        }
+
+        [Fact]
+        public async Task HeadersAreSetFoundByDateAndUserAndDeleted()
+        {
+            async Task<int> Set(string title, string date, string user) =>
+                (await Service.SetBarcodeHeader(new BarcodeHeaderSetReq { BarcodeHeader = new BarcodeHeaderModel { Title = title, HeaderDate = date, User = user, ServerHeaderID = -1 } }, _token)).Id;
+            async Task<string[]> Get(BarcodeHeaderGetReq request) =>
+                (await Service.GetBarcodeHeader(request, _token)).BarcodeHeaders.Select(h => h.Title).OrderBy(t => t).ToArray();
+            int may = await Set("may", "2026-05-01", "kim");
+            int june = await Set("june", "2026-06-01", "lee");
+            Assert.NotEqual(may, june);
+
+            Assert.Equal(new[] { "may" }, await Get(new BarcodeHeaderGetReq { User = "kim" }));
+            Assert.Equal(new[] { "june", "may" }, await Get(new BarcodeHeaderGetReq { IsTeamAdmin = true, DateFrom = "2026-05-01", DateTo = "2026-06-01" }));
+            Assert.Equal(new[] { "june" }, await Get(new BarcodeHeaderGetReq { IsTeamAdmin = true, DateFrom = "2026-05-02" }));
+            Assert.Equal(new[] { "may" }, await Get(new BarcodeHeaderGetReq { IsTeamAdmin = true, DateTo = "2026-05-31" }));
+
+            var delete = new BarcodeHeaderDelReq { BarcodeHeader = new BarcodeHeaderModel { ServerHeaderID = may } };
+            Assert.Equal("00", (await Service.DelBarcodeHeader(delete, _token)).Code);
+            Assert.Equal(new[] { "june" }, await Get(new BarcodeHeaderGetReq { IsTeamAdmin = true }));
+            Assert.NotEqual("00", (await Service.DelBarcodeHeader(delete, _token)).Code);
+        }
+
+        [Fact]
+        public async Task ItemsAreSetReplacedFoundAndDeleted()
+        {
+            int header = (await Service.SetBarcodeHeader(new BarcodeHeaderSetReq { BarcodeHeader = new BarcodeHeaderModel { Title = "h", ServerHeaderID = -1 } }, _token)).Id;
+            var set = await Service.SetBarcodeItems(new BarcodeItemsSetReq { ServerHeaderID = header, BarcodeItems = new List<BarcodeItemsModel> { new BarcodeItemsModel { Barcode = "A" }, new BarcodeItemsModel { Barcode = "B" } } }, _token);
+            Assert.Equal(2, set.ResultCount);
+            int lineA = set.BarcodeItems[0].ServerLineID;
+
+            await Service.SetBarcodeItems(new BarcodeItemsSetReq { ServerHeaderID = header, BarcodeItems = new List<BarcodeItemsModel> { new BarcodeItemsModel { Barcode = "A2", ServerLineID = lineA }, new BarcodeItemsModel { Barcode = "C" } } }, _token);
+            async Task<string[]> Get() => (await Service.GetBarcodeItems(new BarcodeItemsGetReq { ServerHeaderID = header }, _token)).BarcodeItems.Select(i => i.Barcode).ToArray();
+            Assert.Equal(new[] { "A2", "B", "C" }, await Get());
+
+            await Service.DelBarcodeItems(new BarcodeItemsDelReq { ServerHeaderID = header, BarcodeItems = new List<BarcodeItemsModel> { new BarcodeItemsModel { ServerLineID = lineA } } }, _token);
+            Assert.Equal(new[] { "B", "C" }, await Get());
+            Assert.NotEqual("00", (await Service.SetBarcodeItems(new BarcodeItemsSetReq { ServerHeaderID = -5, BarcodeItems = new List<BarcodeItemsModel>() }, _token)).Code);
+        }
+
+        [Fact]
+        public async Task TheMasterIsSetReplacedFoundAndDeleted()
+        {
+            var set = await Service.SetBarcodeMaster(new BarcodeMasterSetReq { BarcodeModelSet = new List<BarcodeModel> { new BarcodeModel { Barcode = "1" }, new BarcodeModel { Barcode = "2" } } }, _token);
+            int[] ids = set.BarcodeModels.Select(b => b.ServerID).ToArray();
+
+            set = await Service.SetBarcodeMaster(new BarcodeMasterSetReq
+            {
+                BarcodeModelSet = new List<BarcodeModel> { new BarcodeModel { Barcode = "1b", ServerID = ids[0] }, new BarcodeModel { Barcode = "3" } },
+                BarcodeModelDel = new List<BarcodeModel> { new BarcodeModel { ServerID = ids[1] } }
+            }, _token);
+            Assert.Equal(new[] { "1b", "3" }, set.BarcodeModels.Select(b => b.Barcode));
+            Assert.Equal(new[] { "1b", "3" }, (await Service.GetBarcodeMaster(_token)).BarcodeModels.Select(b => b.Barcode));
+
+            await Service.DelBarcodeMaster(new BarcodeMasterDelReq { BarcodeModels = new List<BarcodeModel> { new BarcodeModel { ServerID = ids[0] } } }, _token);
+            Assert.Equal(new[] { "3" }, (await Service.GetBarcodeMaster(_token)).BarcodeModels.Select(b => b.Barcode));
+        }
+
+        [Fact]
+        public async Task AWrongKeyGets401AndAnUnreachableServiceGets99()
+        {
+            SetTeam("Shop A", "wrong", "Y");
+            Assert.Equal("401", (await Service.GetBarcodeMaster(_token)).Code);
+
+            GlobalSetting.Instance.ApiUri = $"http://127.0.0.1:{TestEnvironment.FreePort()}/";
+            Assert.Equal("99", (await Service.GetBarcodeMaster(_token)).Code);
+        }
+    }
+}
