@@ -107,7 +107,7 @@ namespace BarcodeServer.Helper
         public DataTable InvoiceSelect()
         {
             return Select(@"SELECT InvoiceId, InvoiceDate, InvoiceTitle, MobileUdid, MobileHeaderId, UserName, IsInspection, IsUse,
-                              ServerHeaderID, CreateDate, Team FROM Invoice WHERE IsUse = 'Y' ORDER BY InvoiceId DESC");
+                              ServerHeaderID, CreateDate, Team FROM Invoice WHERE IsUse = @p0 ORDER BY InvoiceId DESC", "Y");
         }
 
         /// <summary>
