@@ -41,7 +41,7 @@ namespace BarcodeServer.Tests
             return port;
         }
 
-        /// <summary>Starts the listener as FormMain does, once, and waits until it accepts.</summary>
+        /// <summary>Starts the listener as FormMain does (a second start returns at once), and waits until it accepts.</summary>
         public static void StartListener()
         {
             new Thread(AsyncSocketListener.StartListening) { IsBackground = true }.Start();
