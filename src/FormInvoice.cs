@@ -41,9 +41,11 @@ namespace BarcodeServer
 
         public void NewInvoice()
         {
-            FormHeader formHeader = new FormHeader(-1);
-            formHeader.NewClosedEvent = invoice => LoadInvoices();
-            formHeader.ShowDialog(this);
+            using (FormHeader formHeader = new FormHeader(-1))
+            {
+                formHeader.NewClosedEvent = invoice => LoadInvoices();
+                formHeader.ShowDialog(this);
+            }
         }
 
         /// <summary>
@@ -56,10 +58,12 @@ namespace BarcodeServer
                 return;
             }
             DataRowView row = (DataRowView)dataGridView.CurrentRow.DataBoundItem;
-            FormHeader formHeader = new FormHeader(Convert.ToInt32(row["InvoiceId"]), row["InvoiceDate"].ToString(), row["InvoiceTitle"].ToString(),
-                Convert.ToInt32(row["ServerHeaderID"]), row["IsInspection"].ToString());
-            formHeader.EditClosedEvent = invoice => LoadInvoices();
-            formHeader.ShowDialog(this);
+            using (FormHeader formHeader = new FormHeader(Convert.ToInt32(row["InvoiceId"]), row["InvoiceDate"].ToString(), row["InvoiceTitle"].ToString(),
+                Convert.ToInt32(row["ServerHeaderID"]), row["IsInspection"].ToString()))
+            {
+                formHeader.EditClosedEvent = invoice => LoadInvoices();
+                formHeader.ShowDialog(this);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -34,9 +34,11 @@ namespace BarcodeServer.Tests
             TestEnvironment.OnUiThread(() =>
             {
                 string title = Guid.NewGuid().ToString();
-                TestEnvironment.SaveHeader(title);
+                FormHeader header = null;
+                TestEnvironment.SaveHeader(title, shown => header = shown);
                 _main.newToolStripButton.PerformClick();
 
+                Assert.True(header.IsDisposed);
                 Assert.Single(Listed(title));
                 DataRow row = TestEnvironment.Query("SELECT * FROM Invoice WHERE InvoiceTitle = @p0", title).Rows[0];
                 Assert.Equal(new object[] { DateTime.Today.ToString("yyyy-MM-dd"), "Z", -1L, -1L, "N" },

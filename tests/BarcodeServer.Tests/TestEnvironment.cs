@@ -128,11 +128,12 @@ namespace BarcodeServer.Tests
         public static DataRow[] Listed(FormMain main, string title) =>
             ((DataTable)Find<DataGridView>(main.MdiChildren.Single(), "dataGridView").DataSource).Rows.Cast<DataRow>().Where(r => (string)r["InvoiceTitle"] == title).ToArray();
 
-        /// <summary>Saves the next header dialog with this title.</summary>
-        public static void SaveHeader(string title)
+        /// <summary>Saves the next header dialog with this title, after handing the dialog to shown.</summary>
+        public static void SaveHeader(string title, Action<FormHeader> shown = null)
         {
             WhenShown<FormHeader>(header =>
             {
+                shown?.Invoke(header);
                 Find<TextBox>(header, "textBoxTitle").Text = title;
                 Find<Button>(header, "buttonSave").PerformClick();
             });
