@@ -18,7 +18,8 @@ namespace BarcodeServer.Tests
     /// <summary>What the tests share: the program's database file, and the socket listener on a free port.</summary>
     public static class TestEnvironment
     {
-        public const string Key = "HKEY_CURRENT_USER\\Software\\BarcodeServer";
+        /// <summary>Not a constant, so that a test's first use of it saves the user's values before any is set.</summary>
+        public static readonly string Key = "HKEY_CURRENT_USER\\Software\\BarcodeServer";
 
         /// <summary>
         /// The listener reads Port when its class is first used, so the free port is set here,
@@ -28,8 +29,26 @@ namespace BarcodeServer.Tests
 
         private static int SetPort(int port)
         {
+            RestoreAtExit("Port", "Team", "AccessKey", "AdminPassword", "IsTeam");
             Registry.SetValue(Key, "Port", port.ToString());
             return port;
+        }
+
+        /// <summary>When the test run ends, puts back the values that the tests and the forms they drive set, and removes those that were not there.</summary>
+        private static void RestoreAtExit(params string[] names)
+        {
+            var saved = names.ToDictionary(name => name, name => Registry.GetValue(Key, name, null));
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\BarcodeServer"))
+                {
+                    foreach (var value in saved)
+                    {
+                        if (value.Value == null) key.DeleteValue(value.Key, false);
+                        else key.SetValue(value.Key, value.Value);
+                    }
+                }
+            };
         }
 
         public static int FreePort()
