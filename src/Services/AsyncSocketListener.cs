@@ -12,6 +12,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace BarcodeServer.Services
 {
@@ -55,6 +56,11 @@ namespace BarcodeServer.Services
                     Console.WriteLine("이미 바인딩 되었습니다.");
                 }
 
+            }
+            catch (SocketException e)
+            {
+                // Binding or listening failed, for example because the port is in use.
+                MessageBox.Show("Port " + localEndPoint.Port + ": " + e.Message, "BarcodeServer");
             }
             catch (Exception)
             {
@@ -105,7 +111,17 @@ namespace BarcodeServer.Services
             Socket handler = state.workSocket;
 
             // Read data from the client socket.
-            int bytesRead = handler.EndReceive(ar);
+            int bytesRead;
+            try
+            {
+                bytesRead = handler.EndReceive(ar);
+            }
+            catch (SocketException)
+            {
+                // The client reset or dropped the connection.
+                handler.Close();
+                return;
+            }
             if (bytesRead > 0)
             {
                 try
@@ -281,6 +297,11 @@ namespace BarcodeServer.Services
 
                     Send(handler, response);
                 }
+            }
+            else
+            {
+                // The client closed the connection.
+                handler.Close();
             }
         }
 
