@@ -40,8 +40,7 @@ namespace BarcodeServer
         private string _invoiceTitle;
         private string _invoiceInspect;
         /// <summary>
-        /// When true, the next Closing is cancelled and the flag is cleared, which keeps the dialog
-        /// open once after a failed save.
+        /// When true, the next Closing is cancelled and the flag is cleared.
         /// </summary>
         private bool _cancelClose = false;
 
@@ -98,9 +97,7 @@ namespace BarcodeServer
         }
         private async void buttonSave_Click(object sender, EventArgs e)
         {
-            // This checks the untrimmed text, so a title of only spaces passes and is saved as an
-            // empty string after the Trim below.
-            if (string.IsNullOrEmpty(textBoxTitle.Text))
+            if (string.IsNullOrWhiteSpace(textBoxTitle.Text))
             {
                 MessageBox.Show("제목을 입력해 주세요.", "Login failed");
                 textBoxTitle.Focus();
@@ -207,17 +204,15 @@ namespace BarcodeServer
                     NewClosedEvent?.Invoke(invoiceModel);
                 }
 
-                // Reached only when no exception was thrown, so the dialog closes after the
-                // caller's callback has run.
+                // Reached only when no exception was thrown, so the dialog closes with OK after
+                // the caller's callback has run.
+                this.DialogResult = DialogResult.OK;
                 this.Close();
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
-                // Only ApplicationException is caught; its message is shown and _cancelClose is
-                // set, so a close triggered by this click (buttonSave has DialogResult OK) is
-                // cancelled and the user can retry.
+                // The message is shown and the dialog stays open, so the user can retry.
                 MessageBox.Show(ex.Message, "Login failed");
-                _cancelClose = true;
             }
         }
         private void buttonCancel_Click(object sender, EventArgs e)
@@ -245,8 +240,8 @@ namespace BarcodeServer
         }
 
         /// <summary>
-        /// Both buttons carry DialogResult values, so when the form is shown with ShowDialog a
-        /// click also ends the dialog with OK or Cancel.
+        /// Cancel carries DialogResult Cancel, so when the form is shown with ShowDialog a click
+        /// also ends the dialog; Save ends it with OK only once the save has finished.
         /// </summary>
         private void InitializeComponent()
         {
@@ -342,7 +337,6 @@ namespace BarcodeServer
             // 
             // buttonSave
             // 
-            this.buttonSave.DialogResult = DialogResult.OK;
             this.buttonSave.Location = new Point(116, 168);
             this.buttonSave.Margin = new Padding(4, 3, 4, 3);
             this.buttonSave.Name = "buttonSave";

@@ -81,15 +81,13 @@ namespace BarcodeServer.Tests
             TestEnvironment.OnUiThread(() =>
             {
                 FormMain main = TestEnvironment.ShowMain();
-                DataRow[] local = null;
                 TestEnvironment.SaveHeader(title);
                 main.newToolStripButton.PerformClick();
-                TestEnvironment.PumpUntil(() => (local = TestEnvironment.Listed(main, title)).Length == 1);
-                serverId = Convert.ToInt32(local[0]["ServerHeaderID"]);
+                // The dialog stays open until the service has answered and the header is stored.
+                serverId = Convert.ToInt32(Assert.Single(TestEnvironment.Listed(main, title))["ServerHeaderID"]);
 
                 TestEnvironment.EditHeader(main, title, title + " edited");
-                TestEnvironment.PumpUntil(() => (local = TestEnvironment.Listed(main, title + " edited")).Length == 1);
-                Assert.Equal(serverId, Convert.ToInt32(local[0]["ServerHeaderID"]));
+                Assert.Equal(serverId, Convert.ToInt32(Assert.Single(TestEnvironment.Listed(main, title + " edited"))["ServerHeaderID"]));
                 main.Dispose();
             });
 

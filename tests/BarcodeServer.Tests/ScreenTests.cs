@@ -72,7 +72,8 @@ namespace BarcodeServer.Tests
                 bool warned = false;
                 TestEnvironment.WhenShown<FormHeader>(header =>
                 {
-                    TestEnvironment.WhenMessageShown(() => warned = true);
+                    // The warning leaves the dialog open, so it is closed here.
+                    TestEnvironment.WhenMessageShown(() => { warned = true; header.Close(); });
                     TestEnvironment.Find<Button>(header, "buttonSave").PerformClick();
                 });
                 _main.newToolStripButton.PerformClick();
