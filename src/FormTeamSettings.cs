@@ -1,8 +1,8 @@
 /*
  * Lets staff sign a team in to or out of the print server. Each time the window is activated, it
  * fills the three text boxes from the per-user registry key. Log-In sends the trimmed values to
- * the online service and, depending on the reply, either stores them with IsTeam set to Y or
- * clears them with IsTeam set to N. Log-Out clears the same four values without contacting the
+ * the online service and, depending on the reply, either stores them with IsTeam set to Y (the
+ * admin password encrypted for the current user) or clears them with IsTeam set to N. Log-Out clears the same four values without contacting the
  * service. The registry key is the only state these handlers share.
  */
 using BarcodeServer.Models;
@@ -11,6 +11,8 @@ using Microsoft.Win32;
 using System;
 using System.Data;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -41,7 +43,23 @@ namespace BarcodeServer
 
             txtTeamName.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", "");
             txtTeamAccessKey.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", "");
-            txtAdminPassword.Text = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", "");
+            txtAdminPassword.Text = Unprotect((string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", ""));
+        }
+
+        /// <summary>
+        /// The admin password is stored encrypted for the current user; a missing, empty or
+        /// unreadable value shows as empty.
+        /// </summary>
+        private static string Unprotect(string stored)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return "";
+            }
         }
 
         private async void btnLogin_Click(object sender, EventArgs e)
@@ -72,7 +90,8 @@ namespace BarcodeServer
                 {
                     Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "Team", txtTeamName.Text.Trim());
                     Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AccessKey", txtTeamAccessKey.Text.Trim());
-                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword", txtAdminPassword.Text.Trim());
+                    Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "AdminPassword",
+                        Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(txtAdminPassword.Text.Trim()), null, DataProtectionScope.CurrentUser)));
                     Registry.SetValue("HKEY_CURRENT_USER\\Software\\BarcodeServer", "IsTeam", "Y");
 
                     MessageBox.Show("OK");

@@ -130,7 +130,7 @@ namespace BarcodeServer.Services
                 Formatting = Formatting.None,
             })
             {
-                var js = new JsonSerializer();
+                var js = JsonSerializer.Create(_serializerOptions);
                 js.Serialize(jsonTextWriter, value);
                 jsonTextWriter.Flush();
             }

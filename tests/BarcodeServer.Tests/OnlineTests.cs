@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -46,11 +47,15 @@ namespace BarcodeServer.Tests
         public void ATeamLogsInWithItsKeyAndPasswordAndLogsOut() => TestEnvironment.OnUiThread(() =>
         {
             FormMain main = TestEnvironment.ShowMain();
+            string shownPassword = null;
             void TeamSetting(string team, string accessKey, string password, string button)
             {
                 bool answered = false;
                 TestEnvironment.WhenShown<FormTeamSettings>(settings =>
                 {
+                    // Under Xvfb no window manager activates the window, so its Activated handler is raised here.
+                    typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(settings, new object[] { EventArgs.Empty });
+                    shownPassword = TestEnvironment.Find<TextBox>(settings, "txtAdminPassword").Text;
                     TestEnvironment.Find<TextBox>(settings, "txtTeamName").Text = team;
                     TestEnvironment.Find<TextBox>(settings, "txtTeamAccessKey").Text = accessKey;
                     TestEnvironment.Find<TextBox>(settings, "txtAdminPassword").Text = password;
@@ -62,9 +67,11 @@ namespace BarcodeServer.Tests
             }
 
             TeamSetting("Shop A", "key 1", "pw 1", "btnLogin");
-            Assert.Equal(new[] { "Shop A", "key 1", "pw 1", "Y" }, Stored());
+            Assert.Equal(new[] { "Shop A", "key 1", "Y" }, Stored().Where((value, i) => i != 2));
+            Assert.DoesNotContain("pw 1", Stored()[2]);
 
             TeamSetting("Shop A", "key 1", "wrong", "btnLogin");
+            Assert.Equal("pw 1", shownPassword);
             Assert.Equal(new[] { "", "", "", "N" }, Stored());
 
             TeamSetting("Other", "key 2", "pw 2", "btnLogin");
@@ -151,6 +158,17 @@ namespace BarcodeServer.Tests
 
             await Service.DelBarcodeMaster(new BarcodeMasterDelReq { BarcodeModels = new List<BarcodeModel> { new BarcodeModel { ServerID = ids[0] } } }, _token);
             Assert.Equal(new[] { "3" }, (await Service.GetBarcodeMaster(_token)).BarcodeModels.Select(b => b.Barcode));
+        }
+
+        [Fact]
+        public void RequestBodiesUseCamelCaseNames()
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                Service.ToString(); // the service's constructor sets the serializer's settings
+                BaseHttpService.SerializeJsonIntoStream(new BarcodeHeaderSetReq { BarcodeHeader = new BarcodeHeaderModel { Title = "t" } }, stream);
+                Assert.Contains("\"barcodeHeader\"", System.Text.Encoding.UTF8.GetString(stream.ToArray()));
+            }
         }
 
         [Fact]
