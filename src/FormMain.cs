@@ -119,7 +119,10 @@ namespace BarcodeServer
                 .SelectMany(n => n.GetIPProperties().UnicastAddresses)
                 .FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork)?.Address.ToString() ?? "127.0.0.1";
 
-            new GenerateBarcode(address).ShowDialog(this);
+            using (GenerateBarcode generateBarcode = new GenerateBarcode(address))
+            {
+                generateBarcode.ShowDialog(this);
+            }
         }
 
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)

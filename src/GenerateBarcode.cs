@@ -155,6 +155,7 @@ namespace BarcodeServer
                 {
                     components.Dispose();
                 }
+                barcodeTextFont.Dispose();
             }
             base.Dispose(disposing);
         }
