@@ -39,10 +39,6 @@ namespace BarcodeServer
         private string _invoiceDate;
         private string _invoiceTitle;
         private string _invoiceInspect;
-        /// <summary>
-        /// When true, the next Closing is cancelled and the flag is cleared.
-        /// </summary>
-        private bool _cancelClose = false;
 
         private IContainer components = null;
         private Label label3;
@@ -59,7 +55,6 @@ namespace BarcodeServer
         public FormHeader(int invoice_id)
         {
             InitializeComponent();
-            this.Closing += FormLogin_Closing;
 
             _invoice_id = invoice_id;
             // For a new header the date defaults to today and stays editable; the title and
@@ -69,7 +64,6 @@ namespace BarcodeServer
         public FormHeader(int invoice_id, string invoiceDate, string invoiceTitle,int serverHeaderID, string invoiceInspect = "N")
         {
             InitializeComponent();
-            this.Closing += FormLogin_Closing;
 
             _invoice_id = invoice_id;
 
@@ -218,16 +212,6 @@ namespace BarcodeServer
         private void buttonCancel_Click(object sender, EventArgs e)
         {
             this.Close();
-        }
-
-        /// <summary>
-        /// Clearing the flag after use means only one close is blocked; the next Cancel or Save
-        /// closes normally.
-        /// </summary>
-        private void FormLogin_Closing(object sender, CancelEventArgs e)
-        {
-            e.Cancel = _cancelClose;
-            _cancelClose = false;
         }
 
         protected override void Dispose(bool disposing)

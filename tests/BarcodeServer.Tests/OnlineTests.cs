@@ -4,7 +4,6 @@ using BarcodeServer.Services;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Net;
 using System.Reflection;
