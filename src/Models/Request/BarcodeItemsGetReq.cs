@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Request
 {
-    public class BarcodeItemsGetReq : HttpResult2
+    public class BarcodeItemsGetReq : HttpResult
     {
         public string Team { get; set; }
         public int ServerHeaderID { get; set; }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BarcodeServer.Models.Request
 {
-    public class BarcodeItemsGetRes : HttpResult2
+    public class BarcodeItemsGetRes : HttpResult
     {
         public List<BarcodeItemsModel> BarcodeItems { get; set; }
 

@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeHeaderDelRes : HttpResult2
+    public class BarcodeHeaderDelRes : HttpResult
     {
     }
 }

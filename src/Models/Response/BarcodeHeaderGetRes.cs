@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeHeaderGetRes : HttpResult2
+    public class BarcodeHeaderGetRes : HttpResult
     {
         public List<BarcodeHeaderModel> BarcodeHeaders { get; set; }
 

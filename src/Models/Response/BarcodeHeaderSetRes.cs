@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeHeaderSetRes : HttpResult2
+    public class BarcodeHeaderSetRes : HttpResult
     {
         public int Id { get; set; }
     }

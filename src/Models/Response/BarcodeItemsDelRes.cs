@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeItemsDelRes : HttpResult2
+    public class BarcodeItemsDelRes : HttpResult
     {
     }
 }

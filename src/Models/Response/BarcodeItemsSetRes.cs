@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeItemsSetRes : HttpResult2
+    public class BarcodeItemsSetRes : HttpResult
     {
         public int ResultCount { get; set; }
         public List<BarcodeItemsModel> BarcodeItems { get; set; }

@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeMasterDelRes : HttpResult2
+    public class BarcodeMasterDelRes : HttpResult
     {
     }
 }

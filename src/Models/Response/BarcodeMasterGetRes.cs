@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeMasterGetRes : HttpResult2
+    public class BarcodeMasterGetRes : HttpResult
     {
         public List<BarcodeModel> BarcodeModels { get; set; }
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BarcodeServer.Models.Response
 {
-    public class BarcodeMasterSetRes : HttpResult2
+    public class BarcodeMasterSetRes : HttpResult
     {
         public List<BarcodeModel> BarcodeModels { get; set; }
     }

@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models.Response
 {
-    public class TeamAdminGetRes : HttpResult2
+    public class TeamAdminGetRes : HttpResult
     {
         public TeamInfo TeamInfoAdmin { get; set; }
         public bool IsPayTeam { get; set; }

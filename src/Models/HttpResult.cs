@@ -1,6 +1,6 @@
 namespace BarcodeServer.Models
 {
-    public class HttpResult2
+    public class HttpResult
     {
         public string Code { get; set; } = "00";
         public string Message { get; set; } = string.Empty;
