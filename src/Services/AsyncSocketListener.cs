@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -139,7 +138,7 @@ namespace BarcodeServer.Services
 
                     if (content.IndexOf("<EOF>", StringComparison.Ordinal) > -1)
                     {
-                        var sendData = state.listBuffer.SelectMany(innerArray => innerArray).ToArray<byte>();
+                        var sendData = state.listBuffer.SelectMany(innerArray => innerArray).ToArray();
 
                         Dictionary<string, string> packetData = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.UTF8.GetString(sendData));
                         if (packetData.ContainsKey("CMD"))
@@ -174,9 +173,7 @@ namespace BarcodeServer.Services
                                 invoice.Team = barcodeHeader.Team;
                                 invoice.IsUse = barcodeHeader.IsUse;
 
-                                int invoiceId = -1;
-
-                                invoiceId = LocalDB.Instance.InvoiceIdSearch(udid, invoice.MobileHeaderId);
+                                int invoiceId = LocalDB.Instance.InvoiceIdSearch(udid, invoice.MobileHeaderId);
                                 if (invoiceId > 0)
                                 {
                                     invoice.InvoiceId = invoiceId;
@@ -208,13 +205,8 @@ namespace BarcodeServer.Services
                                             ScanDate = item.ScanDate
                                         });
                                     }
-                                    Stopwatch stopWatch = Stopwatch.StartNew();
-                                    stopWatch.Start();
-
                                     LocalDB.Instance.InvoiceItemDelete(invoiceId);
                                     result = LocalDB.Instance.InvoiceItemInsert(invoiceId, invoiceItemList);
-
-                                    stopWatch.Stop();
                                 }
 
                                 string response = JsonConvert.SerializeObject(new Dictionary<string, string>()
@@ -290,7 +282,7 @@ namespace BarcodeServer.Services
                     string response = JsonConvert.SerializeObject(new Dictionary<string, string>()
                         {
                             { "CMD", "RESPONSE" },
-                            { "RESULT", $"{"ERROR"}-{e.Message}" },
+                            { "RESULT", "ERROR-" + e.Message },
                             { "EOF", "<EOF>" }
                         });
 
