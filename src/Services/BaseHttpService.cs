@@ -1,8 +1,6 @@
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -72,9 +70,7 @@ namespace BarcodeServer.Services
             {
                 foreach (var header in headers)
                 {
-                    var tmpVal = HttpUtility.UrlEncode(header.Value, Encoding.UTF8);
-                    httpRequestMessage.Headers.TryAddWithoutValidation(header.Key, tmpVal);
-
+                    httpRequestMessage.Headers.TryAddWithoutValidation(header.Key, HttpUtility.UrlEncode(header.Value, Encoding.UTF8));
                 }
             }
 
@@ -117,8 +113,7 @@ namespace BarcodeServer.Services
             using (JsonTextReader jtr = new JsonTextReader(sr))
             {
                 var jsonSerializer = new JsonSerializer();
-                var searchResult = jsonSerializer.Deserialize<T>(jtr);
-                return searchResult;
+                return jsonSerializer.Deserialize<T>(jtr);
             }
         }
 
