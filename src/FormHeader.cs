@@ -151,7 +151,7 @@ namespace BarcodeServer
 
                         // The response is not inspected on this path; the edit is reported to the
                         // caller whatever the server returned.
-                        var result = await AzureFunctionService.Instance.SetBarcodeHeader(barcodeHeaderSetReq, _source.Token);
+                        await AzureFunctionService.Instance.SetBarcodeHeader(barcodeHeaderSetReq, _source.Token);
                     }
 
                     EditClosedEvent?.Invoke(invoiceModel);

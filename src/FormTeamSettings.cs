@@ -1,6 +1,6 @@
 /*
- * Lets staff sign a team in to or out of the print server. Each time the window is activated, it
- * fills the three text boxes from the per-user registry key. Log-In sends the trimmed values to
+ * Lets staff sign a team in to or out of the online service. Each time the window is activated,
+ * it fills the three text boxes from the per-user registry key. Log-In sends the trimmed values to
  * the online service and, depending on the reply, either stores them with IsTeam set to Y (the
  * admin password encrypted for the current user) or clears them with IsTeam set to N. Log-Out
  * clears the same four values without contacting the service. The registry key is the only state
@@ -10,8 +10,6 @@ using BarcodeServer.Models;
 using BarcodeServer.Services;
 using Microsoft.Win32;
 using System;
-using System.Data;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
