@@ -71,14 +71,14 @@ namespace BarcodeServer
                 return;
             }
 
-            TeamInfo obj = new TeamInfo()
+            TeamInfo teamInfo = new TeamInfo()
             {
                 Team = txtTeamName.Text.Trim(),
                 AccessKey = txtTeamAccessKey.Text.Trim(),
                 AdminPassword = txtAdminPassword.Text.Trim()
             };
 
-            var result = await AzureFunctionService.Instance.GetTeamAdmin(obj, _source.Token);
+            var result = await AzureFunctionService.Instance.GetTeamAdmin(teamInfo, _source.Token);
 
             // Only a reply with code "00" stores the credentials. Any other code, or a null reply,
             // wipes all three values and marks the user as not in a team, so a failed attempt also

@@ -138,9 +138,9 @@ namespace BarcodeServer.Services
 
                     if (content.IndexOf("<EOF>", StringComparison.Ordinal) > -1)
                     {
-                        var sendData = state.listBuffer.SelectMany(innerArray => innerArray).ToArray();
+                        var receivedData = state.listBuffer.SelectMany(innerArray => innerArray).ToArray();
 
-                        Dictionary<string, string> packetData = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.UTF8.GetString(sendData));
+                        Dictionary<string, string> packetData = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.UTF8.GetString(receivedData));
                         if (packetData.ContainsKey("CMD"))
                         {
                             string cmd = packetData["CMD"].ToString();
